@@ -1,0 +1,22 @@
+namespace AnimationOrTween
+{
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle,
+		Forward
+	}
+
+	public enum DisableCondition
+	{
+		DisableAfterReverse = -1,
+		DoNotDisable,
+		DisableAfterForward
+	}
+
+	public enum EnableCondition
+	{
+		DoNothing,
+		EnableThenPlay
+	}
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+using System.Collections;
+
+public class BloodTrailScript : MonoBehaviour
+{
+	static Transform gaugeAbsorber;
+	static UI2DSprite gaugeBorder;
+
+	/*parameter*/
+	Transform myTransform;
+	bool isCreated;
+	Vector3[] trailPaths = new Vector3[3];
+
+	Hashtable hash1 = new Hashtable();
+	Hashtable hash2 = new Hashtable();
+
+	IEnumerator processAbsorbed()
+	{
+		//Eff Border
+		hash2.Clear();
+		hash2.Add("from", Color.white);
+		hash2.Add("to", Color.blue);
+		hash2.Add("time", 0.25f);
+		hash2.Add("easetype", iTween.EaseType.linear);
+		hash2.Add("onupdate", "onUpdateBorderColor");
+		iTween.ValueTo(gameObject, hash2);
+
+		//Update GaugeBar
+		if (!ManagerGame.instance.isGameOver)
+			ManagerUI_Game.instance.increaseGaugeBar();
+
+		yield return new WaitForSeconds(0.5f);
+		gameObject.SetActive(false);
+	}
+
+	void onUpdateBorderColor(Color val)
+	{
+		gaugeBorder.color = val;
+	}
+
+	//callback func
+	void onAbsorbed()
+	{
+		StartCoroutine(processAbsorbed());
+	}
+
+	void OnEnable()
+	{
+		if (!isCreated)
+			return;
+
+		Vector3 srcPos = myTransform.position;
+		trailPaths[0] = srcPos;
+		trailPaths[1] = new Vector3(srcPos.x + Random.Range(-3.0f, 3.0f), srcPos.y + Random.Range(-2.0f, 3.0f), 1.0f);
+		trailPaths[2] = gaugeAbsorber.position;
+
+		//Move Trail
+		hash1.Clear();
+		hash1.Add("path", trailPaths);
+		hash1.Add("time", 0.5f);
+		hash1.Add("easetype", iTween.EaseType.easeInQuint);
+		hash1.Add("oncomplete", "onAbsorbed");
+		iTween.MoveTo(gameObject, hash1);
+	}
+
+	void Start()
+	{
+		//static initialize
+		if (gaugeBorder == null)
+			gaugeBorder = GameObject.Find("GaugeBorder").GetComponent<UI2DSprite>();
+		if (gaugeAbsorber == null)
+			gaugeAbsorber = GameObject.Find("GaugeAbsorber").transform;
+
+		//Change sort layer
+		GetComponent<TrailRenderer>().sortingLayerName = "Foreground";
+
+		myTransform = transform;
+		isCreated = true;
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum CAM_STATE
+{
+	NONE,
+	ZOOM_IN,
+	ZOOM_OUT
+}

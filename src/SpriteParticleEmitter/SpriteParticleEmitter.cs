@@ -1,0 +1,4 @@
+namespace SpriteParticleEmitter
+{
+	public delegate void SimpleEvent();
+}
