@@ -6,5 +6,6 @@ public enum DUDE_STATE
 	IDLE,
 	WALK,
 	JUMP,
-	DUCK
+	DUCK,
+	KNOCK
 }

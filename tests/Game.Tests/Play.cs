@@ -1,0 +1,78 @@
+// Runs the game as the host does: a fresh start, typed commands, and what was printed.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Play : IDisposable
+{
+	readonly StringWriter output = new StringWriter();
+	readonly TextWriter console = Console.Out;
+
+	protected Play()
+	{
+		Console.SetOut(output);
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(console);
+	}
+
+	protected void Start(bool editor = false, int seed = 1)
+	{
+		Program.Start(editor, seed, null);
+	}
+
+	protected void Run(params string[] lines)
+	{
+		foreach (string line in lines) Commands.Run(line);
+	}
+
+	/// <summary>What was printed since the last call.</summary>
+	protected string Printed()
+	{
+		string text = output.ToString();
+		output.GetStringBuilder().Clear();
+		return text;
+	}
+
+	protected static T Get<T>(string name)
+	{
+		return Commands.Find(name, false).GetComponent<T>();
+	}
+
+	protected static string Text(string label)
+	{
+		return Get<UILabel>(label).text;
+	}
+
+	protected static bool Active(string name)
+	{
+		return Commands.Find(name, false).activeInHierarchy;
+	}
+
+	/// <summary>From the start through the splash to the main screen, its intro over.</summary>
+	protected void ToMain(int seed = 1)
+	{
+		Start(false, seed);
+		Run("frames 360");
+	}
+
+	/// <summary>Back, back, forward on the main screen.</summary>
+	protected void ThrowSpear()
+	{
+		Run("press 900 300", "move 700 300", "release", "press 900 300", "move 700 300", "move 1000 300", "release");
+	}
+
+	/// <summary>Into the Game scene, the spear ready; with start, a tap begins the run.</summary>
+	protected void ToGame(bool start = true, int seed = 1)
+	{
+		ToMain(seed);
+		ThrowSpear();
+		Run("frames 240");
+		if (start) Run("press 400 300", "release");
+	}
+}
