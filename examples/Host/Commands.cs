@@ -63,7 +63,7 @@ public static class Commands
 		return found;
 	}
 
-	static void Contact(bool isTrigger, GameObject a, GameObject b)
+	public static void Contact(bool isTrigger, GameObject a, GameObject b)
 	{
 		if (a == null || b == null) return;
 		if (isTrigger)

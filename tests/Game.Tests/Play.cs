@@ -1,6 +1,7 @@
 // Runs the game as the host does: a fresh start, typed commands, and what was printed.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,7 +59,18 @@ public abstract class Play : IDisposable
 	protected void ToMain(int seed = 1)
 	{
 		Start(false, seed);
+		Splash();
+	}
+
+	protected void Splash()
+	{
 		Run("frames 360");
+	}
+
+	/// <summary>On the main screen, a swipe down to the menu panel.</summary>
+	protected void ToMenu()
+	{
+		Run("press 640 500", "move 640 300", "release", "frames 60");
 	}
 
 	/// <summary>Back, back, forward on the main screen.</summary>
@@ -74,5 +86,24 @@ public abstract class Play : IDisposable
 		ThrowSpear();
 		Run("frames 240");
 		if (start) Run("press 400 300", "release");
+	}
+
+	/// <summary>Runs frames until an active dude stands in the state, and returns it.</summary>
+	protected static DudeScript WaitForDude(DUDE_STATE state, bool sub = false)
+	{
+		for (int i = 0; i < 600; i++)
+		{
+			DudeScript dude = Engine.Objects.Where(g => g.activeInHierarchy && g.name.StartsWith(sub ? "subdude" : "dude"))
+				.Select(g => g.GetComponent<DudeScript>()).FirstOrDefault(d => d.getCurrState() == state);
+			if (dude != null) return dude;
+			Engine.Step();
+		}
+		throw new Xunit.Sdk.XunitException("no dude " + state);
+	}
+
+	/// <summary>The spear meets the dude, as the physics would report it.</summary>
+	protected static void Impale(DudeScript dude)
+	{
+		Commands.Contact(true, GameObject.Find("Spear"), dude.gameObject);
 	}
 }
