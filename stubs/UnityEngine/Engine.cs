@@ -361,6 +361,8 @@ namespace UnityEngine
 
 		internal static void SendMessage(GameObject go, string name, object value, bool hasValue, bool requireReceiver = true)
 		{
+			// As in the engine, an inactive object gets no messages.
+			if (!go.activeInHierarchy) return;
 			bool received = false;
 			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 				received |= hasValue && Call(mb, name, value, 1) || Call(mb, name, null, 0);

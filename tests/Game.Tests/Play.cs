@@ -88,6 +88,13 @@ public abstract class Play : IDisposable
 		if (start) Run("press 400 300", "release");
 	}
 
+	/// <summary>Runs frames until the condition holds (at most a minute of frames).</summary>
+	protected static void WaitFor(System.Func<bool> condition)
+	{
+		for (int i = 0; i < 3600 && !condition(); i++) Engine.Step();
+		Assert.True(condition());
+	}
+
 	/// <summary>Runs frames until an active dude stands in the state, and returns it.</summary>
 	protected static DudeScript WaitForDude(DUDE_STATE state, bool sub = false)
 	{
