@@ -66,6 +66,11 @@ public static class Commands
 	public static void Contact(bool isTrigger, GameObject a, GameObject b)
 	{
 		if (a == null || b == null) return;
+		if (a.GetComponent<Collider2D>() == null || b.GetComponent<Collider2D>() == null)
+		{
+			Console.WriteLine("No contact: " + a.name + " and " + b.name + " need colliders");
+			return;
+		}
 		if (isTrigger)
 		{
 			a.SendMessage("OnTriggerEnter2D", b.GetComponent<Collider2D>(), SendMessageOptions.DontRequireReceiver);

@@ -255,4 +255,104 @@ public class GameTests : Play
 		Run("frames 1");
 		Assert.False(saw.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void HittingTheGroundEndsTheRunAndShowsTheResult()
+	{
+		ToGame();
+		Impale(WaitForDude(DUDE_STATE.IDLE));
+		Run("frames 20");
+		Printed();
+		Run("trigger Spear Ground");
+		ManagerGame game = ManagerGame.instance;
+		Assert.True(game.isGameOver);
+		Assert.Equal(0f, game.gameScrollSpeed);
+		Assert.Equal(1, ObscuredPrefs.GetInt(MyStringKey.save_totalKills));
+		Assert.Equal((int)game.score, ObscuredPrefs.GetInt(MyStringKey.save_bestScore));
+		string printed = Printed();
+		Assert.Contains("Sound: gameOverMusic after 1 s", printed);
+		Assert.Contains("Ad: top banner shown", printed);
+		Assert.Contains("Ad: interstitial shown", printed);
+
+		Run("frames 50");
+		Assert.True(Active("resultPanel"));
+		Assert.Equal("New Best!", Text("labelGameOver"));
+		Run("frames 40");
+		printed = Printed();
+		Assert.Contains("Sound: stoneDrop", printed);
+		Assert.Contains("score " + game.score + " to BestScore", printed);
+		Assert.Contains("score " + game.headshots + " to MostHeadshots", printed);
+		Assert.Equal(1, PlayerPrefs.GetInt(MyStringKey.save_rateMeCount));
+		Assert.False(Get<UIButton>("buttonShare").enabled);
+
+		Run("frames 150");
+		Assert.Contains("Score:         " + game.score + "[-]", Text("labelResultContents"));
+		Assert.Contains("Screenshot: goh_share.png", Printed());
+		Assert.True(Get<UIButton>("buttonShare").enabled);
+
+		GameObject pit = GameObject.Find("PitfallScript");
+		GameObject dude = Engine.Objects.First(g => g.tag == "Dude" && g.activeInHierarchy);
+		GameObject part = Get<SpringJoint2D>("anchor0").connectedBody.gameObject;
+		Commands.Contact(true, dude, pit);
+		Commands.Contact(true, part, pit);
+		Run("trigger Spear PitfallScript", "frames 1");
+		Assert.False(dude.activeSelf);
+		Assert.True(part == null);
+		Assert.Equal(new Vector3(-3.5f, -3.5f, 0), Spear.transform.position);
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndResumesAfterTheTogglesSlideBack()
+	{
+		ToGame();
+		Run("frames 30");
+		Printed();
+		Run("click ManagerUI_Game onPauseButtonClick");
+		Assert.True(ManagerGame.instance.isGamePaused);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(new Color(0, 0, 0, 0.4f), Get<SpriteRenderer>("FlashScreen").color);
+		Assert.True(Active("buttonResume"));
+		Assert.False(Active("buttonPause"));
+		Run("frames 40");
+		Assert.Equal(808f, Get<UI2DSprite>("buttonMusic").transform.localPosition.y, 2);
+		Vector3 spear = Spear.transform.position;
+
+		Run("click ManagerUI_Game onPauseButtonClick", "frames 10");
+		Assert.True(ManagerGame.instance.isGamePaused);
+		Assert.Equal(spear, Spear.transform.position);
+		Run("frames 30");
+		Assert.False(ManagerGame.instance.isGamePaused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1169.059f, Get<UI2DSprite>("buttonSound").transform.localPosition.y, 2);
+		Assert.True(Active("buttonPause"));
+		Assert.False(Get<UIButton>("buttonPause").isEnabled);
+
+		Run("click ManagerUI_Game onPauseButtonClick");
+		Assert.False(ManagerGame.instance.isGamePaused);
+		Run("frames 300", "key Escape");
+		Assert.True(Get<UIButton>("buttonPause").isEnabled);
+		Assert.True(ManagerGame.instance.isGamePaused);
+
+		Run("click ManagerUI_Game onPauseButtonClick", "frames 40", "pause");
+		Assert.True(ManagerGame.instance.isGamePaused);
+		Assert.Equal(0f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AfterTheRunShareAndBackWork()
+	{
+		ToGame();
+		Run("frames 20", "trigger Spear Ground", "frames 300");
+		Printed();
+		Run("click ManagerUI_Game onShareButtonClick");
+		string printed = Printed();
+		Assert.Contains("openSharePopup(Check this out!, Hey, I just got 0 from this krazy game,", printed);
+		Assert.Contains(Application.persistentDataPath + "/goh_share.png)", printed);
+
+		Run("key Escape", "frames 1");
+		printed = Printed();
+		Assert.Contains("Sound: mainMusic (loop) after 0.5 s", printed);
+		Assert.Contains("Ad: top banner hidden", printed);
+		Assert.Equal("Main", Engine.sceneName);
+	}
 }
