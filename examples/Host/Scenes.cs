@@ -310,7 +310,7 @@ public static class Scenes
 		ui.gaugeAbsorber = Obj("GaugeAbsorber").transform;
 		ui.gaugeAbsorber.position = new Vector3(-7, -3, 0);
 
-		Bound("Ground", -4f);
+		Bound("Ground", -4f).AddComponent<GroundContact>();
 		Bound("Ceiling", 4.5f);
 		Bound("PitfallScript", -6f).AddComponent<PitfallScript>();
 	}
@@ -329,7 +329,7 @@ public static class Scenes
 		dude.AddComponent<SpriteRenderer>();
 		dude.AddComponent<Animator>();
 		dude.AddComponent<BoxCollider2D>();
-		Body(dude, 0f);
+		Body(dude, 1f);
 		dude.AddComponent<DudeScript>();
 		return dude;
 	}

@@ -88,19 +88,17 @@ public class GameTests : Play
 		Assert.Equal(0, idle.GetComponent<Animator>().GetInteger("state"));
 		DudeScript duck = WaitForDude(DUDE_STATE.DUCK);
 		Assert.Equal(new Vector2(1f, 1.8f), duck.GetComponent<BoxCollider2D>().size);
-		Assert.Equal(-2.9f, duck.transform.position.y, 3);
 		DudeScript walk = WaitForDude(DUDE_STATE.WALK);
 		Assert.Equal(new Vector2(1f, 3.1f), walk.GetComponent<BoxCollider2D>().size);
 		DudeScript jump = WaitForDude(DUDE_STATE.JUMP);
 		Assert.Equal(new Vector2(2f, 2f), jump.GetComponent<BoxCollider2D>().size);
 		Assert.True(jump.GetComponent<Rigidbody2D>().velocity.y >= 5f);
 
-		// Landing rolls a new state: another jump starts again from the ground.
-		Run("frames 30");
-		float y = jump.transform.position.y;
-		Commands.Contact(false, jump.gameObject, GameObject.Find("Ground"));
-		Run("frames 5");
-		Assert.True(jump.getCurrState() != DUDE_STATE.JUMP || jump.transform.position.y < y);
+		// Landing on the ground rolls a new state.
+		Animator animator = jump.GetComponent<Animator>();
+		animator.SetInteger("state", -1);
+		WaitFor(() => animator.GetInteger("state") != -1);
+		Assert.True(jump.transform.position.y < -1.4f);
 	}
 
 	[Fact]

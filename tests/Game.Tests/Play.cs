@@ -105,7 +105,7 @@ public abstract class Play : IDisposable
 			if (dude != null) return dude;
 			Engine.Step();
 		}
-		throw new Xunit.Sdk.XunitException("no dude " + state);
+		throw new Xunit.Sdk.XunitException("no dude " + state + " ts=" + Time.timeScale + " " + string.Join(",", Engine.Objects.Where(g => g.tag == "Dude" && g.activeInHierarchy).Select(g => g.name + g.GetComponent<DudeScript>().getCurrState())));
 	}
 
 	/// <summary>The spear meets the dude, as the physics would report it.</summary>
