@@ -175,7 +175,7 @@ public static class Scenes
 		for (int i = 0; i < 2; i++)
 		{
 			string name = "BackgroundLayer" + (i + 1);
-			layers[i] = Obj(name);
+			layers[i] = Obj("backgroundLayer" + (i + 1));
 			layers[i].AddComponent<Animation>().AddClip(new AnimationClip(), name + "Roll");
 			for (int j = 0; j < 3; j++) Obj(name + "_" + j, layers[i], name).AddComponent<SpriteRenderer>();
 		}
@@ -253,7 +253,7 @@ public static class Scenes
 		spearScript.uiCam = uiCam;
 		cameraScript.spearScript = spearScript;
 
-		spearScript.rope = Obj("Rope");
+		spearScript.rope = Obj("RopeScript");
 		spearScript.rope.AddComponent<SpriteRenderer>();
 		RopeScript rope = spearScript.rope.AddComponent<RopeScript>();
 		rope.spearHead = spear.transform;

@@ -66,7 +66,7 @@ public class MainTests : Play
 
 		Run("frames 100");
 		Assert.Equal("Game", Engine.sceneName);
-		Assert.Equal(rope, Get<Renderer>("Rope").material.color);
+		Assert.Equal(rope, Get<Renderer>("RopeScript").material.color);
 	}
 
 	[Fact]
