@@ -120,7 +120,9 @@ public class GameTests : Play
 		Assert.Contains("Sound: impaleHard", printed);
 		Assert.Matches("Sound: scream[12]", printed);
 
-		Run("frames 6");
+		Run("frames 2");
+		Assert.NotEqual(0f, Camera.main.transform.position.x);
+		Run("frames 4");
 		Assert.Equal(0f, Time.timeScale);
 		Run("frames 8");
 		Assert.Equal(1f, Time.timeScale);

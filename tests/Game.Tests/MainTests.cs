@@ -46,6 +46,10 @@ public class MainTests : Play
 		Run("key Escape");
 		Assert.True(Engine.quitRequested);
 		Assert.Equal(1, PlayerPrefs.GetInt(MyStringKey.save_trySignInGPGS));
+
+		ToMain();
+		Run("click panelMain onExitClick");
+		Assert.True(Engine.quitRequested);
 	}
 
 	[Fact]

@@ -34,6 +34,11 @@ public class MenuRulesTests : Play
 		Assert.DoesNotContain("SPEAR_SHOOTER", printed);
 		Assert.Contains("achievement ACHIEVEMENT_ID_SPECIAL_MOVE", printed);
 		Assert.Equal(4, PlayerPrefs.GetInt(MyStringKey.save_isFatalDriveOnStart));
+
+		Run("frames 200", "press 400 300", "release");
+		Assert.True(ManagerGame.instance.isFatalDriving);
+		Assert.InRange(Get<UI2DSprite>("gaugeBar").fillAmount, 0.99f, 1f);
+		Assert.Equal(0, PlayerPrefs.GetInt(MyStringKey.save_isFatalDriveOnStart));
 	}
 
 	[Fact]
