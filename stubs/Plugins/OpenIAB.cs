@@ -51,6 +51,8 @@ namespace OnePF
 
 	public static class OpenIABEventManager
 	{
+		// A real store raises the success events; this stand-in never does.
+#pragma warning disable CS0067
 		public static event Action billingSupportedEvent;
 		public static event Action<Inventory> queryInventorySucceededEvent;
 		public static event Action<string> queryInventoryFailedEvent;
@@ -58,6 +60,7 @@ namespace OnePF
 		public static event Action<int, string> purchaseFailedEvent;
 		public static event Action<Purchase> consumePurchaseSucceededEvent;
 		public static event Action<string> consumePurchaseFailedEvent;
+#pragma warning restore CS0067
 
 		internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
 		internal static void InventoryQueried(Inventory inventory) { queryInventorySucceededEvent?.Invoke(inventory); }

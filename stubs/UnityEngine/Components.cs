@@ -62,13 +62,11 @@ namespace UnityEngine
 	public class Texture2D : Object
 	{
 		readonly Color[] pixels;
-		public int width { get; }
-		public int height { get; }
+		readonly int width;
 
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
-			this.height = height;
 			pixels = new Color[width * height];
 		}
 

@@ -37,7 +37,7 @@ namespace UnityEngine
 		internal static double time, realtime;
 
 		public static string sceneName { get; private set; } = "";
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 		public static bool quitRequested { get; internal set; }
 
 		/// <summary>The scene's objects, active or not, in the order they were made.</summary>
@@ -123,7 +123,6 @@ namespace UnityEngine
 		static void Load(string name)
 		{
 			foreach (GameObject g in objects.Where(g => g.transform.parent is null && !g.keepOnLoad).ToList()) DestroyNow(g);
-			foreach (AsyncOperation o in loads) o.isDone = true;
 			loads.Clear();
 			sceneName = name;
 			Debug.Log("Scene loaded: " + name);

@@ -150,7 +150,6 @@ namespace UnityEngine
 	{
 		internal string sceneName;
 		public bool allowSceneActivation = true;
-		public bool isDone { get; internal set; }
 	}
 
 	/// <summary>No Java runs here: each call is printed with its arguments.</summary>
