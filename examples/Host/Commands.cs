@@ -1,7 +1,6 @@
 // The host's typed commands: frames and input, the NGUI clicks and the physics' contacts that the
 // engine would make, and what the scene holds.
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

@@ -5,13 +5,6 @@ using Xunit;
 
 public class GameTests : Play
 {
-	static GameObject Spear { get { return GameObject.Find("Spear"); } }
-
-	static int ActiveCount(string name)
-	{
-		return Engine.Objects.Count(g => g.name.StartsWith(name) && g.activeInHierarchy);
-	}
-
 	[Fact]
 	public void ATapStartsTheRun()
 	{

@@ -50,6 +50,13 @@ public abstract class Play : IDisposable
 		return Get<UILabel>(label).text;
 	}
 
+	protected static GameObject Spear { get { return GameObject.Find("Spear"); } }
+
+	protected static int ActiveCount(string name)
+	{
+		return Engine.Objects.Count(g => g.name.StartsWith(name) && g.activeInHierarchy);
+	}
+
 	protected static bool Active(string name)
 	{
 		return Commands.Find(name, false).activeInHierarchy;
@@ -111,6 +118,6 @@ public abstract class Play : IDisposable
 	/// <summary>The spear meets the dude, as the physics would report it.</summary>
 	protected static void Impale(DudeScript dude)
 	{
-		Commands.Contact(true, GameObject.Find("Spear"), dude.gameObject);
+		Commands.Contact(true, Spear, dude.gameObject);
 	}
 }

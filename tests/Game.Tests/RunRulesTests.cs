@@ -4,8 +4,6 @@ using Xunit;
 
 public class RunRulesTests : Play
 {
-	static GameObject Spear { get { return GameObject.Find("Spear"); } }
-
 	/// <summary>Impales a dude in the state with the spear this far above its centre.</summary>
 	static void Kill(DUDE_STATE state, float above, bool sub = false)
 	{
@@ -69,7 +67,7 @@ public class RunRulesTests : Play
 
 		// In a fatal drive a kill leaves no trail and hooks no ragdoll.
 		Kill(DUDE_STATE.IDLE, 1f);
-		Assert.Equal(0, Engine.Objects.Count(g => g.name.StartsWith("bloodTrail") && g.activeSelf));
+		Assert.Equal(0, ActiveCount("bloodTrail"));
 		Assert.Null(Get<RopeAnchorScript>("anchor0").anchoredDude);
 
 		WaitFor(() => !ManagerGame.instance.isFatalDriving);

@@ -20,7 +20,7 @@ public class ServicesTests : Play
 		while (ManagerGame.instance.score <= 3)
 		{
 			DudeScript dude = WaitForDude(DUDE_STATE.IDLE);
-			GameObject.Find("Spear").transform.position = new Vector3(-3.5f, dude.transform.position.y + 1f, 0);
+			Spear.transform.position = new Vector3(-3.5f, dude.transform.position.y + 1f, 0);
 			Impale(dude);
 		}
 		Printed();
