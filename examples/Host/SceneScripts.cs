@@ -50,16 +50,27 @@ public class Fade : MonoBehaviour
 
 /// <summary>
 /// The ground's collider: dudes rest on it, and one that falls onto it lands (OnCollisionEnter2D).
+/// The ground ends at the left edge of the main camera's view: a dude past it falls into the pit.
 /// </summary>
 public class GroundContact : MonoBehaviour
 {
 	public const float TOP = -3.05f; // a standing dude's feet
+	public BoxCollider2D pit;
 
 	void Update()
 	{
+		float leftEnd = Camera.main.ScreenToWorldPoint(Vector3.zero).x;
+		float pitTop = pit.transform.position.y + pit.size.y / 2;
 		foreach (GameObject dude in GameObject.FindGameObjectsWithTag("Dude"))
 		{
-			float bottom = dude.transform.position.y - dude.GetComponent<BoxCollider2D>().size.y / 2;
+			BoxCollider2D box = dude.GetComponent<BoxCollider2D>();
+			float bottom = dude.transform.position.y - box.size.y / 2;
+			if (dude.transform.position.x < leftEnd)
+			{
+				if (bottom < pitTop)
+					pit.gameObject.SendMessage("OnTriggerEnter2D", box);
+				continue;
+			}
 			if (bottom >= TOP)
 				continue;
 

@@ -310,9 +310,10 @@ public static class Scenes
 		ui.gaugeAbsorber = Obj("GaugeAbsorber").transform;
 		ui.gaugeAbsorber.position = new Vector3(-7, -3, 0);
 
-		Bound("Ground", -4f).AddComponent<GroundContact>();
+		GameObject pit = Bound("PitfallScript", -6f);
+		pit.AddComponent<PitfallScript>();
+		Bound("Ground", -4f).AddComponent<GroundContact>().pit = pit.GetComponent<BoxCollider2D>();
 		Bound("Ceiling", 4.5f);
-		Bound("PitfallScript", -6f).AddComponent<PitfallScript>();
 	}
 
 	static GameObject Bound(string name, float y)

@@ -104,8 +104,11 @@ public class MenuRulesTests : Play
 					Impale(WaitForDude(DUDE_STATE.IDLE));
 					Run("frames 20");
 				}
-				WaitFor(() => Engine.Objects.Count(g => g.tag == "Dude" && g.activeSelf) > 12);
-				special = Engine.Objects.Any(g => g.tag == "Dude" && g.activeSelf && !g.name.StartsWith("dude") && !g.name.StartsWith("sub"));
+				for (int i = 0; i < 1800 && !special; i++)
+				{
+					Engine.Step();
+					special = Engine.Objects.Any(g => g.tag == "Dude" && g.activeSelf && !g.name.StartsWith("dude") && !g.name.StartsWith("sub"));
+				}
 			}
 			printed += Printed();
 		}

@@ -14,6 +14,19 @@ public class RunRulesTests : Play
 	}
 
 	[Fact]
+	public void DudesWalkingOffTheViewFallIntoThePitAndNewOnesArrive()
+	{
+		ToGame();
+		Run("frames 1200");
+		float leftEnd = Camera.main.ScreenToWorldPoint(Vector3.zero).x;
+		var offView = Engine.Objects.Where(g => g.tag == "Dude" && g.activeInHierarchy && g.transform.position.x < leftEnd).ToList();
+		Assert.NotEmpty(offView);
+		Run("frames 180");
+		Assert.DoesNotContain(offView, g => g.activeInHierarchy && g.transform.position.x < leftEnd);
+		WaitFor(() => Engine.Objects.Any(g => g.tag == "Dude" && g.activeInHierarchy && g.transform.position.x > 11.9f));
+	}
+
+	[Fact]
 	public void HeadshotsDependOnTheDudesStateAndSubdudesScoreDouble()
 	{
 		ToGame();
