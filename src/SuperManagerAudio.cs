@@ -140,6 +140,7 @@ public class SuperManagerAudio : MonoBehaviour
 		{
 			_instance = this;
 			DontDestroyOnLoad(gameObject);
+			toggleMusic(PlayerPrefs.GetInt(MyStringKey.save_isMusicMute, 0) == 1);
 			playMainMusic(0.0f);
 		}
 		else

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Game-wide sign-in, achievements and leaderboards, kept across scenes. Reports made while signed
-/// out are dropped.
+/// out are dropped, and signing out drops the loaded leaderboard.
 /// </summary>
 public class SuperManagerGPGS : MonoBehaviour
 {
@@ -48,6 +48,7 @@ public class SuperManagerGPGS : MonoBehaviour
 	public void zSignOut()
 	{
 		GameServices.SignOut();
+		leaderboardData = null;
 		updateSignedIn();
 	}
 

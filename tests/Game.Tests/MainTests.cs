@@ -111,6 +111,15 @@ public class MainTests : Play
 	}
 
 	[Fact]
+	public void SavedMusicMuteSilencesTheMusicFromTheStart()
+	{
+		Start();
+		PlayerPrefs.SetInt(MyStringKey.save_isMusicMute, 1);
+		Splash();
+		Assert.DoesNotContain("Sound: mainMusic", Printed());
+	}
+
+	[Fact]
 	public void StatsShowTheNineSavedStats()
 	{
 		Start();

@@ -31,6 +31,22 @@ public class ServicesTests : Play
 	}
 
 	[Fact]
+	public void SignedOutAfterSignedInRunsTheRunShowsTheBestScore()
+	{
+		ToMain();
+		SuperManagerGPGS.xInstance.zReportScore(3, MyStringKey.gpgs_leaderboardBestScore);
+		ThrowSpear();
+		Run("frames 240", "trigger Spear Ground", "frames 300", "key Escape", "frames 400");
+		SuperManagerGPGS.xInstance.zSignOut();
+		ThrowSpear();
+		Run("frames 240", "press 400 300", "release");
+		Impale(WaitForDude(DUDE_STATE.IDLE));
+		Run("frames 20");
+		Assert.Equal("Best score: 1", Text("labelRankContext"));
+		Assert.False(Active("labelRankScore"));
+	}
+
+	[Fact]
 	public void AdsShowByTheirChanceAndNoneOnceRemoved()
 	{
 		ToMain();
