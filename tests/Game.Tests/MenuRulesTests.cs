@@ -184,7 +184,7 @@ public class MenuRulesTests : Play
 		Assert.Equal("Best score: 1", Text("labelRankContext"));
 
 		// Signed in, a leaderboard with no score loads nothing.
-		Run("trigger Spear Ground", "frames 300", "key Escape", "frames 400");
+		GameOverToMain();
 		Assert.True(SuperManagerGPGS.xInstance.xIsGoogleSignedIn);
 		ThrowSpear();
 		Run("frames 240", "press 400 300", "release");

@@ -95,6 +95,12 @@ public abstract class Play : IDisposable
 		if (start) Run("press 400 300", "release");
 	}
 
+	/// <summary>The spear hits the ground: game over, then Escape back to the main screen.</summary>
+	protected void GameOverToMain()
+	{
+		Run("trigger Spear Ground", "frames 300", "key Escape", "frames 400");
+	}
+
 	/// <summary>Runs frames until the condition holds (at most a minute of frames).</summary>
 	protected static void WaitFor(System.Func<bool> condition)
 	{

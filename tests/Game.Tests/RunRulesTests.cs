@@ -94,7 +94,7 @@ public class RunRulesTests : Play
 		Assert.Contains("achievement ACHIEVEMENT_ID_FINISHEM", Printed());
 
 		// The hint of the first fatal drive is not shown in a later run.
-		Run("trigger Spear Ground", "frames 300", "key Escape", "frames 400");
+		GameOverToMain();
 		ThrowSpear();
 		Run("frames 240", "press 400 300", "release");
 		ManagerUI_Game.instance.maximizeGaugeBar();

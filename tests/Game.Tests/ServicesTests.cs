@@ -36,7 +36,8 @@ public class ServicesTests : Play
 		ToMain();
 		SuperManagerGPGS.xInstance.zReportScore(3, MyStringKey.gpgs_leaderboardBestScore);
 		ThrowSpear();
-		Run("frames 240", "trigger Spear Ground", "frames 300", "key Escape", "frames 400");
+		Run("frames 240");
+		GameOverToMain();
 		SuperManagerGPGS.xInstance.zSignOut();
 		ThrowSpear();
 		Run("frames 240", "press 400 300", "release");
