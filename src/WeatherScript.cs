@@ -79,6 +79,7 @@ public class WeatherScript : MonoBehaviour
 
     public void adjustWeather4FatalDrive(bool isFatalDriving)
     {
+        StopAllCoroutines();
         if (isFatalDriving)
         {
             if (_rainFilter != null)
@@ -97,6 +98,7 @@ public class WeatherScript : MonoBehaviour
 
     public void adjustWeather4GameOver()
     {
+        StopAllCoroutines();
         if (_rainFilter != null)
             StartCoroutine(procAdjustRain(0));
         else if (_blizzFilter != null)

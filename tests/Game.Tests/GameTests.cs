@@ -102,6 +102,7 @@ public class GameTests : Play
 		Spear.transform.position = new Vector3(-3.5f, dude.transform.position.y + 1f, 0);
 		Printed();
 		Impale(dude);
+		Assert.Equal(4, dude.GetComponent<Animator>().GetInteger("state")); // KNOCK
 		ManagerGame game = ManagerGame.instance;
 		Assert.Equal(2, (int)game.score);
 		Assert.Equal(1, (int)game.headshots);
