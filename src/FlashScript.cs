@@ -8,11 +8,6 @@ public class FlashScript : MonoBehaviour
     SpriteRenderer spriteRenderer;
     private float alpha;
 
-    public FlashScript()
-    {
-
-    }
-
     public void startFlash()
     {
         StartCoroutine(processSawHit());
@@ -46,7 +41,7 @@ public class FlashScript : MonoBehaviour
             yield return null;
         }
         Time.timeScale = 1.0f;
-        this.alpha = 0.856f * 1.0f;
+        this.alpha = 0.856f;
         StartCoroutine(processFlash());
     }
 

@@ -124,9 +124,9 @@ public class ManagerSaw : MonoBehaviour {
 			_instance = this;
 			
 			for(int i=0;i<MAX_SAWS;i++) {
-				warnings[i] = Instantiate(warning) as GameObject;
+				warnings[i] = Instantiate(warning);
 				warnings[i].SetActive(false);
-				saws[i] = Instantiate(saw) as GameObject;
+				saws[i] = Instantiate(saw);
 			}
 		} else {
 			Destroy(this.gameObject);

@@ -55,9 +55,9 @@ public class ManagerTree : MonoBehaviour {
 
 			for(int i=0;i<MAX_TREES;i++) {
 				if(i < 2) {
-					trees[i] = Instantiate(treeTypes[0]) as GameObject;
+					trees[i] = Instantiate(treeTypes[0]);
 				} else {
-					trees[i] = Instantiate(treeTypes[1]) as GameObject;
+					trees[i] = Instantiate(treeTypes[1]);
 				}
 				trees[i].name = "zTree";
 			}

@@ -46,7 +46,7 @@ public class ManagerWind : MonoBehaviour
 			
 			for (int i = 0; i < MAX_WINDS; i++)
 			{
-				winds[i] = Instantiate(wind) as GameObject;
+				winds[i] = Instantiate(wind);
 				winds[i].name = "zWind";
 			}
 		}

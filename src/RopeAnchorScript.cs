@@ -25,9 +25,9 @@ public class RopeAnchorScript : MonoBehaviour {
 	/// </summary>
 	public void hookRagdoll(bool isSubdude, int ragdollType) {
 		if(isSubdude) {
-			anchoredDude = Instantiate(ManagerDude.instance.ragdollSubdudeType) as GameObject;
+			anchoredDude = Instantiate(ManagerDude.instance.ragdollSubdudeType);
 		} else {
-			anchoredDude = Instantiate(ManagerDude.instance.ragdollDudeTypes[ragdollType]) as GameObject;
+			anchoredDude = Instantiate(ManagerDude.instance.ragdollDudeTypes[ragdollType]);
 		}
 
 		anchoredDude.transform.position = myTransform.position;

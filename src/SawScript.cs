@@ -61,7 +61,7 @@ public class SawScript : MonoBehaviour {
 		ManagerGame.instance.numSawsDestroyed++;
 		gameObject.SetActive(false);
 		for(int i=0; i<4; i++) {
-			GameObject piece = Instantiate(sawPiece) as GameObject;
+			GameObject piece = Instantiate(sawPiece);
 			piece.transform.position = new Vector2(transform.position.x, transform.position.y);
 			piece.GetComponent<Rigidbody2D>().velocity = new Vector2(Random.Range(-10.0f, 10.0f), Random.Range(-10.0f, 10.0f));
 			piece.GetComponent<Rigidbody2D>().angularVelocity = Random.Range(-444.00f, 444.00f);
