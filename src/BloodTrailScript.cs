@@ -11,19 +11,19 @@ public class BloodTrailScript : MonoBehaviour
 	bool isCreated;
 	Vector3[] trailPaths = new Vector3[3];
 
-	Hashtable hash1 = new Hashtable();
-	Hashtable hash2 = new Hashtable();
+	Hashtable moveHash = new Hashtable();
+	Hashtable borderHash = new Hashtable();
 
 	IEnumerator processAbsorbed()
 	{
 		//Eff Border
-		hash2.Clear();
-		hash2.Add("from", Color.white);
-		hash2.Add("to", Color.blue);
-		hash2.Add("time", 0.25f);
-		hash2.Add("easetype", iTween.EaseType.linear);
-		hash2.Add("onupdate", "onUpdateBorderColor");
-		iTween.ValueTo(gameObject, hash2);
+		borderHash.Clear();
+		borderHash.Add("from", Color.white);
+		borderHash.Add("to", Color.blue);
+		borderHash.Add("time", 0.25f);
+		borderHash.Add("easetype", iTween.EaseType.linear);
+		borderHash.Add("onupdate", "onUpdateBorderColor");
+		iTween.ValueTo(gameObject, borderHash);
 
 		//Update GaugeBar
 		if (!ManagerGame.instance.isGameOver)
@@ -55,12 +55,12 @@ public class BloodTrailScript : MonoBehaviour
 		trailPaths[2] = gaugeAbsorber.position;
 
 		//Move Trail
-		hash1.Clear();
-		hash1.Add("path", trailPaths);
-		hash1.Add("time", 0.5f);
-		hash1.Add("easetype", iTween.EaseType.easeInQuint);
-		hash1.Add("oncomplete", "onAbsorbed");
-		iTween.MoveTo(gameObject, hash1);
+		moveHash.Clear();
+		moveHash.Add("path", trailPaths);
+		moveHash.Add("time", 0.5f);
+		moveHash.Add("easetype", iTween.EaseType.easeInQuint);
+		moveHash.Add("oncomplete", "onAbsorbed");
+		iTween.MoveTo(gameObject, moveHash);
 	}
 
 	void Start()

@@ -374,14 +374,14 @@ public class MainUI_PanelMenu : MainUI_Panel
         iTween.MoveTo(buttonSound.gameObject, hash);
     }
     
-    void hideOptionSubmenu(float delay)
+    void hideOptionSubmenu(float time)
     {
         isOptionSubmenuVisible = false;
         
         Hashtable hash = new Hashtable();
 
         hash.Add("y", buttonsYPos);
-        hash.Add("time", delay);
+        hash.Add("time", time);
         hash.Add("islocal", true);
         hash.Add("easetype", iTween.EaseType.easeInBack);
         iTween.MoveTo(buttonMusic.gameObject, hash);
@@ -407,14 +407,14 @@ public class MainUI_PanelMenu : MainUI_Panel
         iTween.MoveTo(buttonLogout.gameObject, hash);
     }
     
-    void hideGoogleSubmenu(float delay)
+    void hideGoogleSubmenu(float time)
     {
         isGoogleSubmenuVisible = false;
         
         Hashtable hash = new Hashtable();
 
         hash.Add("y", buttonsYPos);
-        hash.Add("time", delay);
+        hash.Add("time", time);
         hash.Add("islocal", true);
         hash.Add("easetype", iTween.EaseType.easeInBack);
         iTween.MoveTo(buttonAchieve.gameObject, hash);

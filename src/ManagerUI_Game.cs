@@ -203,10 +203,10 @@ public class ManagerUI_Game : MonoBehaviour {
 		SuperManagerAds.instance.showInterstitial(70);
 	}
 
-	private void hideOptionSubmenu(float delay) {
+	private void hideOptionSubmenu(float time) {
 		Hashtable hash = new Hashtable();
 		hash.Add("y", buttonYPos);
-		hash.Add("time", delay);
+		hash.Add("time", time);
 		hash.Add("islocal", true);
 		hash.Add("ignoretimescale", true);
 		hash.Add("easetype", iTween.EaseType.easeInBack);
