@@ -392,7 +392,7 @@ public class ManagerGame : MonoBehaviour {
         SpearScript.isControlDisabled = true;
 
         // make background slide
-        _gameScrollSpeed = 2.0f;
+        _gameScrollSpeed = MIN_GAME_SCROLL_SPEED;
         bgl1 = backgroundLayer1.GetComponent<Animation>();
         bgl2 = backgroundLayer2.GetComponent<Animation>();
         bgl1["BackgroundLayer1Roll"].speed = _gameScrollSpeed;

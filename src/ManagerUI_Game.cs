@@ -555,7 +555,7 @@ public class ManagerUI_Game : MonoBehaviour {
 
 	private void saveStuff() {
 		if(ManagerGame.instance.score > bestScore) {
-			ObscuredPrefs.SetInt("BestScore", ManagerGame.instance.score);
+			ObscuredPrefs.SetInt(MyStringKey.save_bestScore, ManagerGame.instance.score);
 		}
 		
 		if(ObscuredPrefs.GetInt(MyStringKey.save_highestHeadshots, 0) < ManagerGame.instance.headshots) {

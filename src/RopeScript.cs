@@ -81,7 +81,7 @@ public class RopeScript : MonoBehaviour {
 		lastOccupiedAnchorIndex = MIN_OCCUPIED_ANCHOR_INDEX;
 		// Only anchors 3-9 are scanned. When none of them is occupied, the index stays at 3, the
 		// spear's base position.
-		for(int i=9; i>=3; i--) {
+		for(int i=9; i>=MIN_OCCUPIED_ANCHOR_INDEX; i--) {
 			if(anchorScripts[i].isOccupied() == true) {
 				lastOccupiedAnchorIndex = i;
 				break;

@@ -121,7 +121,7 @@ public class SpearScript : MonoBehaviour {
 				ManagerGame.instance.noticeGameOver();
 				_rigidbody.velocity = Vector2.zero;
 				_rigidbody.gravityScale = 0f;
-				myTransform.position = new Vector2(myTransform.position.x, START_XPOS); // -3.5이면 그래도 색히에 잘 안 들어가고 가능성 희박..
+				myTransform.position = new Vector2(myTransform.position.x, -3.50f); // -3.5이면 그래도 색히에 잘 안 들어가고 가능성 희박..
 			}
 		}
 		else if(otherTag == "Dude") {
@@ -289,7 +289,7 @@ public class SpearScript : MonoBehaviour {
 	void moveSpearXPos() {
 		// Each occupied anchor past index 3 moves the target 1.1 right. Index 9 gives -3.5 + 6.6 =
 		// 3.1.
-		float moveXTargetPos = START_XPOS + 1.1f * (RopeScript.lastOccupiedAnchorIndex - 3); // start with anchor4
+		float moveXTargetPos = START_XPOS + 1.1f * (RopeScript.lastOccupiedAnchorIndex - RopeScript.MIN_OCCUPIED_ANCHOR_INDEX); // start with anchor4
 		float posSpear = myTransform.position.x;
 		// Eases toward the target at 1 times the gap per second.
 		float moveXPos = (moveXTargetPos - posSpear) * Time.deltaTime * 1.0f;
